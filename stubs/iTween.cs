@@ -147,7 +147,7 @@ public class iTween : MonoBehaviour
             else transform.Rotate(step, world ? Space.World : Space.Self);
             return;
         }
-        Vector3 v = Vector3.LerpUnclamped(from, to, e);
+        Vector3 v = e == 1 ? to : Vector3.LerpUnclamped(from, to, e);
         switch (kind)
         {
             case Kind.Move: if (local) transform.localPosition = v; else transform.position = v; break;
@@ -180,9 +180,9 @@ public class iTween : MonoBehaviour
             if (duration <= 0) { Apply(1); Complete(); return; }
         }
         elapsed += Time.deltaTime;
-        float p = Mathf.Clamp01(elapsed / duration);
+        float p = elapsed / duration > 1 - 1e-5f ? 1 : elapsed / duration;
         Apply(p);
-        if (p < 1 - 1e-5f) return;
+        if (p < 1) return;
         if (loop == "loop" || loop == "pingpong")
         {
             elapsed -= duration;

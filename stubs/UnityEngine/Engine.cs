@@ -73,12 +73,7 @@ namespace UnityEngine
             foreach (var mb in pendingAwake.ToArray())
             {
                 if (mb.destroyed) { pendingAwake.Remove(mb); continue; }
-                if (!mb.gameObject.activeInHierarchy) continue;
-                pendingAwake.Remove(mb);
-                mb.awoken = true;
-                Invoke(mb, "Awake", null);
-                if (mb.isActiveAndEnabled) mb.SetEnabledState(true);
-                pendingStart.Add(mb);
+                if (mb.gameObject.activeInHierarchy) AwakeNow(mb);
             }
             foreach (var mb in pendingStart.ToArray())
             {
@@ -88,6 +83,16 @@ namespace UnityEngine
                 mb.started = true;
                 Invoke(mb, "Start", null);
             }
+        }
+
+        /// <summary>Awake and OnEnable; Start follows before the behaviour's first Update.</summary>
+        internal static void AwakeNow(MonoBehaviour mb)
+        {
+            pendingAwake.Remove(mb);
+            mb.awoken = true;
+            Invoke(mb, "Awake", null);
+            if (mb.isActiveAndEnabled) mb.SetEnabledState(true);
+            pendingStart.Add(mb);
         }
 
         internal static void Guard(Action a)

@@ -298,7 +298,7 @@ namespace UnityEngine
             {
                 if (!nowActive && b is MonoBehaviour mb) Engine.StopCoroutines(mb, null);
                 if (b.awoken && b.enabled) b.SetEnabledState(nowActive);
-                if (nowActive && b is MonoBehaviour pending && !pending.awoken && !Engine.pendingAwake.Contains(pending)) Engine.pendingAwake.Add(pending);
+                if (nowActive && b is MonoBehaviour pending && !pending.awoken && Engine.pendingAwake.Contains(pending)) Engine.AwakeNow(pending);
             }
             foreach (var c in children.ToArray())
                 if (c.gameObject.activeSelf) c.ActiveChanged(nowActive);
