@@ -84,10 +84,9 @@ public class Puz9_Switch : MonoBehaviour
 
         void Start()
         {
-            // Reads the quaternion y component, not an Euler angle, and later passes it to
-            // RotateTo as degrees; a platform at identity rotation gives 0.
-            initialRot1 = switch1.rotation.y;
-            initialRot2 = switch4.rotation.y;
+            // The start yaw in degrees, as RotateTo takes it.
+            initialRot1 = switch1.eulerAngles.y;
+            initialRot2 = switch4.eulerAngles.y;
 
             for (int i = 0; i < fPointArray.Length; i++)
             {

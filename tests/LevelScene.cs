@@ -51,7 +51,7 @@ public abstract class LevelTest : SceneTest
         Tower.tag = "Tower";
         Player = Make("Puz", position: towerAt + new Vector3(0, 0.5f, 0) + playerOffset, components: typeof(Animator)).transform;
         var body = Make("Body", "Player", Player, Player.position);
-        Box(body, new Vector3(0.4f, 0.6f, 0.4f), trigger: true).center = new Vector3(0, 0.25f, 0);
+        Box(body, new Vector3(0.4f, 1.2f, 0.4f), trigger: true).center = new Vector3(0, 0.3f, 0);
         Body = body.AddComponent<Player>();
         Body.control = controlGo.transform;
         Control.player = Player;

@@ -29,3 +29,84 @@ public class RuleTests : SceneTest
         AssertNoScriptErrors();
     }
 }
+
+public class TriggerRuleTests : SceneTest
+{
+    static GameObject Enter(string name, string tag, Vector3 at)
+    {
+        var go = Make(name, tag, position: at);
+        Box(go, Vector3.one);
+        return go;
+    }
+
+    [Theory]
+    [InlineData(typeof(Puz0_rot_col), "Blocks/Block_Top")]
+    [InlineData(typeof(Puz6_rot_col), "Blocks/Block")]
+    [InlineData(typeof(Puz7_rot_col), "Blocks/Block_Top")]
+    [InlineData(typeof(Puz8_rot_col), "Blocks/Block_Top")]
+    public void RotationHelpersCountTheirTagAndClearTheFlagOnAnyExit(System.Type helperType, string tag)
+    {
+        var helper = Make("Helper", components: helperType);
+        Box(helper, new Vector3(6, 2, 6), trigger: true);
+        dynamic counter = helper.GetComponent(helperType);
+        var a = Enter("A", tag, new Vector3(-1, 0, 0));
+        Enter("B", tag, new Vector3(1, 0, 0));
+        Enter("Other", "Untagged", Vector3.zero);
+        Engine.Step();
+        Assert.Equal(2, (int)counter.counter);
+        Assert.True((bool)counter.rotColliding);
+
+        a.transform.position = new Vector3(-10, 0, 0);
+        Engine.Step();
+        Assert.Equal(1, (int)counter.counter);
+        Assert.Single(counter.colBlocks);
+        Assert.False((bool)counter.rotColliding);
+        Engine.Step();
+        Assert.True((bool)counter.rotColliding);
+    }
+
+    [Fact]
+    public void Level4HelperLeavesOutBlock4AndBlock6()
+    {
+        var helper = Make("Helper", components: typeof(Puz4_rot_col));
+        Box(helper, new Vector3(6, 2, 6), trigger: true);
+        var counter = helper.GetComponent<Puz4_rot_col>();
+        Enter("Block4", "Blocks/Block", new Vector3(-1, 0, 0));
+        Enter("Block6", "Blocks/Block", new Vector3(0, 0, 1));
+        var block1 = Enter("Block1", "Blocks/Block", new Vector3(1, 0, 0));
+        Engine.Step();
+        Assert.Equal(1, counter.counter);
+        block1.transform.position = new Vector3(10, 0, 0);
+        Engine.Step();
+        Assert.Equal(0, counter.counter);
+        Assert.False(counter.rotColliding);
+    }
+
+    [Fact]
+    public void PlayerClimbsInClimbZonesAndKeepsTheLastBlockTopAsParent()
+    {
+        var control = Make("Control").AddComponent<BlockControl>();
+        control.enabled = false;
+        var body = Make("Body", "Player");
+        Box(body, Vector3.one, trigger: true);
+        body.AddComponent<Player>().control = control.transform;
+        var block = Make("Block");
+        var top = Enter("Top", "Blocks/Block_Top", new Vector3(0, 0, 5));
+        top.transform.SetParent(block.transform);
+        var climb = Enter("Climb", "Climb", new Vector3(5, 0, 0));
+        control.gameObject.SetActive(false);
+        Engine.Step();
+        body.transform.position = new Vector3(5, 0, 0);
+        Engine.Step();
+        Assert.True(control.climbing);
+        body.transform.position = new Vector3(0, 0, 5);
+        Engine.Step();
+        Assert.False(control.climbing);
+        Assert.Null(body.GetComponent<Player>().playerParent);
+        Engine.Step();
+        Assert.Equal(block.transform, body.GetComponent<Player>().playerParent);
+        body.transform.position = new Vector3(0, 0, -5);
+        Engine.Step();
+        Assert.Equal(block.transform, body.GetComponent<Player>().playerParent);
+    }
+}

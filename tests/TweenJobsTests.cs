@@ -52,11 +52,17 @@ public class TweenJobsTests : LevelTest
         Make("Promo").AddComponent<Puz0_Promo>().player = promoPlayer.transform;
         var waves = Make("Waves", components: typeof(Renderer)).AddComponent<Waves_anim>();
         var circle = Make("HitCircle", components: typeof(RageSpline)).AddComponent<Puz0_HitCircle>();
+        var guide = Make("Guide", position: new Vector3(-10, 0, 0), components: typeof(AudioSource)).AddComponent<Puz0_Guide>();
+        Box(guide.gameObject, Vector3.one * 2, trigger: true);
+        guide.aGuide = new AudioClip("guide");
+        var visitor = Make("Visitor", "Player", position: new Vector3(-10, 0, 8));
+        Box(visitor, Vector3.one);
 
         Engine.Step();
         Assert.True(promoPlayer.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("LookUp"));
         Assert.False(circle.gameObject.activeSelf);
         circle.BringCircleIn();
+        visitor.transform.position = guide.transform.position;
         Assert.Equal(0.5f, circle.transform.localScale.x);
 
         var heights = new List<float>();
@@ -69,6 +75,7 @@ public class TweenJobsTests : LevelTest
             if (at >= 0 && (arrivals.Count == 0 || arrivals[^1] != at)) arrivals.Add(at);
             if (frame == 60 * 2.5f) Assert.InRange(spinner.transform.eulerAngles.y, 178, 184);
             if (frame == 60) Assert.Equal(1f, circle.transform.localScale.x);
+            if (frame == 60 * 2.5f) Assert.Equal(270, guide.transform.eulerAngles.y, 2);
             if (frame == 60 * 9.5f) Assert.Equal(10, cam.orthographicSize);
             if (frame == 60 * 13) Assert.InRange(cam.orthographicSize, 6.1f, 9.9f);
         }
@@ -79,6 +86,7 @@ public class TweenJobsTests : LevelTest
         Assert.InRange(heights.Min(), 2 - 15.01f, 2 - 4.99f);
         Assert.InRange(heights.Max(), 1.999f, 2.001f);
         Assert.True(heights.Skip(heights.IndexOf(heights.Min())).Max() > heights.Min() + 4.9f);
+        Assert.Equal(new[] { guide.aGuide }, guide.GetComponent<AudioSource>().oneShots);
         Assert.Equal(3f, waves.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").y, 2);
         AssertNoScriptErrors();
     }
