@@ -165,8 +165,8 @@ namespace UnityEngine.UI
                 if (g.fading)
                 {
                     g.fadeElapsed += g.unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
-                    g.canvasRenderer.SetAlpha(Mathf.Lerp(g.fadeFrom, g.fadeTo, g.fadeElapsed / g.fadeTime));
-                    g.fading = g.fadeElapsed < g.fadeTime - 1e-6f;
+                    g.fading = g.fadeElapsed < g.fadeTime - 1e-4f;
+                    g.canvasRenderer.SetAlpha(g.fading ? Mathf.Lerp(g.fadeFrom, g.fadeTo, g.fadeElapsed / g.fadeTime) : g.fadeTo);
                 }
                 if (g.dirty && g.enabled)
                 {
