@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -129,5 +130,19 @@ public class ProgressRuleTests : LevelTest
         Engine.Run(17f);
         Assert.Equal("Relic 3 of 9 found", finish.endText.text);
         Assert.Equal(5, PlayerPrefs.GetInt("LevelComplete"));
+    }
+}
+
+public class SliderRuleTests : SceneTest
+{
+    [Fact]
+    public void SolvableOrdersHaveAnEvenCountOfInversionsNotCountingTheBlank()
+    {
+        var slider = Make("Slider").AddComponent<SliderControl>();
+        Assert.True(slider.isSolvable(new List<int> { 1, 2, 3, 4 }));
+        Assert.False(slider.isSolvable(new List<int> { 2, 1, 3, 4 }));
+        Assert.True(slider.isSolvable(new List<int> { 1, 2, 4, 3 }));
+        Assert.True(slider.isSolvable(new List<int> { 2, 3, 1, 4, 5, 6, 7, 8, 9 }));
+        Assert.False(slider.isSolvable(new List<int> { 1, 2, 3, 4, 5, 6, 8, 7, 9 }));
     }
 }
