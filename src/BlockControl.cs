@@ -1254,7 +1254,7 @@ public class BlockControl : MonoBehaviour {
             // The summed segment length decides between equally close endings. A route of 100
             // units or more can never win this comparison.
             float testPairDist = 100, pairDist = 0;
-            foreach (int cEPIListPathAll in closestEndPointIndex)
+            foreach (int cEPIListPathAll in closestEndPointIndex.ToArray())
             {
                 for (int ccIndex = 0; ccIndex < listPathAll[cEPIListPathAll].listEntry.Count; ccIndex++)
                 {

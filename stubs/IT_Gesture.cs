@@ -1,7 +1,8 @@
 // Small replacement for the IT_Gesture touch-gesture plug-in. A component that the scene holds: each frame it
 // reads the touch stand-in (Input.mousePosition, Input.GetMouseButton(0)) and raises the static gesture events
-// that the scripts subscribe to. Thresholds: a drag once a press moves more than 10 px, a long tap once a still
-// press is held 0.8 s, a swipe when a move of at least 30 px is released within 0.5 s.
+// that the scripts subscribe to. Thresholds: a drag once a press moves more than 10 px (then onDraggingE each
+// frame until the release), a long tap once a still press is held 0.8 s, a swipe when a move of at least 30 px
+// is released within 0.5 s.
 using System;
 using UnityEngine;
 
@@ -73,7 +74,7 @@ public class IT_Gesture : MonoBehaviour
                 dragging = true;
                 Raise(onDraggingStartE, new DragInfo(start, Vector2.zero));
             }
-            if (dragging && pos != last) Raise(onDraggingE, new DragInfo(pos, pos - last));
+            if (dragging) Raise(onDraggingE, new DragInfo(pos, pos - last));
             if (!dragging && !longTapped && now - startTime >= LongTapSeconds - 1e-4f)
             {
                 longTapped = true;

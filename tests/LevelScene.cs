@@ -1,9 +1,10 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A level scene as a level holds it: a top-down main camera (screen x is world x, screen y is world z),
+/// A level scene as a level holds it: a main camera looking down at 45 degrees (screen x is world x),
 /// the gesture component, an EventSystem, a Canvas with the rotate and up/down buttons, BlockControl with
 /// its two AudioSources, pointShadow and player (a Player-tagged child carries the Player script), the
 /// CoreBlockPos marker and a tower that starts connected. Blocks are 2 long on x: path points as
@@ -22,8 +23,8 @@ public abstract class LevelTest : SceneTest
 
     protected void BuildLevel(Vector3 towerAt, Vector3 playerOffset)
     {
-        Cam = Make("Main Camera", "MainCamera", position: new Vector3(0, 20, 0)).AddComponent<Camera>();
-        Cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        Cam = Make("Main Camera", "MainCamera", position: new Vector3(0, 20, -20)).AddComponent<Camera>();
+        Cam.transform.rotation = Quaternion.Euler(45, 0, 0);
         Cam.orthographicSize = 10;
         Make("Gestures", components: typeof(IT_Gesture));
         Make("EventSystem", components: typeof(EventSystem));
@@ -44,6 +45,9 @@ public abstract class LevelTest : SceneTest
         (Control.maxPtDist, Control.maxPtX, Control.maxPtZ, Control.playerSpeed) = (1.1f, 0.5f, 0.5f, 4f);
         (Control.blockUIoffset, Control.blockUIupVal) = (1f, 1f);
         (Control.blockLink, Control.blockUnlock, Control.effectNo, Control.blockRotate) = (Link, Unlock, No, Turn);
+        // As the level's inspector holds them: the three events, and one empty path wrapper for the first tap to grow.
+        (Control.blockDisconnectEvent, Control.noListPathsUI, Control.blockHitCircle) = (new UnityEvent(), new UnityEvent(), new UnityEvent());
+        Control.listPathAll.Add(new BlockControl.listPathWrap());
         RotateButton.onClick.AddListener(Control.RotateBlock);
         UpDownButton.onClick.AddListener(Control.MoveUpDownBlock);
 
@@ -86,6 +90,14 @@ public abstract class LevelTest : SceneTest
     }
 
     protected Vector2 OnScreen(Vector3 world) => Cam.WorldToScreenPoint(world);
+
+    /// <summary>Drags a block by its front face so that its centre goes to the target.</summary>
+    protected void DragBlock(GameObject block, Vector3 target)
+    {
+        Vector3 at = block.transform.position, grab = new Vector3(at.x, at.y, block.GetComponent<Collider>().bounds.min.z);
+        Drag(OnScreen(grab), OnScreen(grab + target - at));
+        Engine.Run(0.3f);
+    }
 
     protected static void Tap(Vector2 at)
     {

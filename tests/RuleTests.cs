@@ -146,3 +146,50 @@ public class SliderRuleTests : SceneTest
         Assert.False(slider.isSolvable(new List<int> { 1, 2, 3, 4, 5, 6, 8, 7, 9 }));
     }
 }
+
+public class BlockRuleTests : LevelTest
+{
+    bool Step(Vector3 from, Vector3 to, bool sameBlock = true)
+    {
+        Transform Point(Vector3 at, string block) => Make("Point", "PathPoint", Make("Path", parent: Make(block).transform).transform, at).transform;
+        var rule = typeof(BlockControl).GetMethod("CheckRulesBool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var point = Point(to, "Block");
+        rule.Invoke(Control, new object[] { point, sameBlock ? Make("Point", parent: point.parent, position: from).transform : Point(from, "Other") });
+        return (bool)typeof(BlockControl).GetField("checkBool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Control);
+    }
+
+    [Fact]
+    public void StepsFailWhenTooHighClimbingWithARunTooLongOrOntoAnotherBlockBeyond161()
+    {
+        BuildLevel(new Vector3(-10, 0, 0), Vector3.zero);
+        Engine.Step();
+        var from = new Vector3(5, 0, 5);
+        Assert.True(Step(from, from + new Vector3(1, 0, 0)));
+        Assert.False(Step(from, from + new Vector3(0, 0.6f, 0)));
+        Assert.False(Step(from, from + new Vector3(0.3f, 0.3f, 0)));
+        Assert.False(Step(from, from + new Vector3(0, 0.3f, 0.3f)));
+        Assert.True(Step(from, from + new Vector3(0, 0.3f, 0)));
+        Assert.False(Step(from, from + new Vector3(0.6f, 0, 0.6f)));
+        Assert.False(Step(from, from + new Vector3(1.2f, 0, 0)));
+        Control.maxPtDist = 2;
+        Assert.True(Step(from, from + new Vector3(1.7f, 0, 0)));
+        Assert.False(Step(from, from + new Vector3(1.7f, 0, 0), sameBlock: false));
+        Assert.True(Step(from, from + new Vector3(1.5f, 0, 0), sameBlock: false));
+    }
+
+    [Fact]
+    public void ABlockSnapsOnlyWhenItsYawIsAWholeMultipleOfModuloRot()
+    {
+        BuildLevel(Vector3.zero, new Vector3(-0.5f, 0, 0));
+        var block = MakeBlock("Turned", new Vector3(6, 0, 6));
+        block.transform.eulerAngles = new Vector3(0, 270, 0);
+        Control.moduloRot = 120;
+        Engine.Step();
+        DragBlock(block, new Vector3(2.5f, 0, 1));
+        Assert.False(block.GetComponent<BlockStatus>().isConnected);
+        Control.moduloRot = 90;
+        DragBlock(block, new Vector3(3, 0, 3));
+        Assert.True(block.GetComponent<BlockStatus>().isConnected);
+        Assert.True(new Vector3(1, 0, 1) == block.transform.position);
+    }
+}
