@@ -77,9 +77,8 @@ public class Puz1_Guide_Tut : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(startDelay);
 		
-		// Substring(0, i) stops at Length - 1 characters, so the last character is never shown;
-		// messages end in a space for that reason.
-		for (int i = 0; i < msg.Length; i++)
+		// One more letter each step, up to the whole message.
+		for (int i = 0; i <= msg.Length; i++)
 		{
 			textComp.text = msg.Substring(0, i);
 			yield return new WaitForSeconds(typeDelay);

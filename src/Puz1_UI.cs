@@ -288,9 +288,8 @@ public class Puz1_UI : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(startDelay);
 		
-		// Substring(0, i) leaves off the final character, hence the trailing spaces in the
-		// messages.
-		for (int i = 0; i < msg.Length; i++)
+		// One more letter each step, up to the whole message.
+		for (int i = 0; i <= msg.Length; i++)
 		{
 			textComp.text = msg.Substring(0, i);
 			yield return new WaitForSeconds(typeDelay);
