@@ -1,17 +1,10 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>
-/// A level scene as a level holds it: a main camera looking down at 45 degrees (screen x is world x),
-/// the gesture component, an EventSystem, a Canvas with the rotate and up/down buttons, BlockControl with
-/// its two AudioSources, pointShadow and player (a Player-tagged child carries the Player script), the
-/// CoreBlockPos marker and a tower that starts connected. Blocks are 2 long on x: path points as
-/// grandchildren, fPoints as children, a Block_Top trigger on top.
-/// </summary>
+/// <summary>Tests on the level scene that the example host builds (example/LevelScene.cs).</summary>
 public abstract class LevelTest : SceneTest
 {
+    protected LevelScene Level;
     protected Camera Cam;
     protected BlockControl Control;
     protected Transform Player;
@@ -19,114 +12,26 @@ public abstract class LevelTest : SceneTest
     protected AudioSource Effects;
     protected GameObject Tower;
     protected Button RotateButton, UpDownButton;
-    protected readonly AudioClip Link = new AudioClip("link"), Unlock = new AudioClip("unlock"), No = new AudioClip("no"), Turn = new AudioClip("rotate");
+    protected AudioClip Link, Unlock, No, Turn;
 
     protected void BuildLevel(Vector3 towerAt, Vector3 playerOffset)
     {
-        Cam = Make("Main Camera", "MainCamera", position: new Vector3(0, 20, -20)).AddComponent<Camera>();
-        Cam.transform.rotation = Quaternion.Euler(45, 0, 0);
-        Cam.orthographicSize = 10;
-        Make("Gestures", components: typeof(IT_Gesture));
-        Make("EventSystem", components: typeof(EventSystem));
-        Make("CoreBlockPos", "Puz0/CoreBlockPos");
-
-        var controlGo = Make("BlockControl", components: new[] { typeof(AudioSource), typeof(AudioSource) });
-        var canvas = Make("Canvas", components: typeof(Canvas));
-        RotateButton = MakeButton("Rotate", canvas.transform, controlGo, true);
-        UpDownButton = MakeButton("UpDown", canvas.transform, controlGo, false);
-
-        Control = controlGo.AddComponent<BlockControl>();
-        Effects = controlGo.GetComponents<AudioSource>()[1];
-        Control.pointShadow = Make("PointShadow", components: typeof(RageSpline));
-        Control.touchHitPos = Make("TouchHit").transform;
-        Control.touchClosestPath = Make("TouchPath").transform;
-        Control.blockRotateTog = (RectTransform)RotateButton.transform;
-        Control.blockUpDownTog = (RectTransform)UpDownButton.transform;
-        (Control.maxPtDist, Control.maxPtX, Control.maxPtZ, Control.playerSpeed) = (1.1f, 0.5f, 0.5f, 4f);
-        (Control.blockUIoffset, Control.blockUIupVal) = (1f, 1f);
-        (Control.blockLink, Control.blockUnlock, Control.effectNo, Control.blockRotate) = (Link, Unlock, No, Turn);
-        // As the level's inspector holds them: the three events, and one empty path wrapper for the first tap to grow.
-        (Control.blockDisconnectEvent, Control.noListPathsUI, Control.blockHitCircle) = (new UnityEvent(), new UnityEvent(), new UnityEvent());
-        Control.listPathAll.Add(new BlockControl.listPathWrap());
-        RotateButton.onClick.AddListener(Control.RotateBlock);
-        UpDownButton.onClick.AddListener(Control.MoveUpDownBlock);
-
-        Tower = MakeBlock("Tower", towerAt, connected: true);
-        Tower.tag = "Tower";
-        Player = Make("Puz", position: towerAt + new Vector3(0, 0.5f, 0) + playerOffset, components: typeof(Animator)).transform;
-        var body = Make("Body", "Player", Player, Player.position);
-        Box(body, new Vector3(0.4f, 1.2f, 0.4f), trigger: true).center = new Vector3(0, 0.3f, 0);
-        Body = body.AddComponent<Player>();
-        Body.control = controlGo.transform;
-        Control.player = Player;
+        Level = new LevelScene(towerAt, playerOffset);
+        (Cam, Control, Player, Body, Effects, Tower) = (Level.Cam, Level.Control, Level.Player, Level.Body, Level.Effects, Level.Tower);
+        (RotateButton, UpDownButton, Link, Unlock, No, Turn) = (Level.RotateButton, Level.UpDownButton, Level.Link, Level.Unlock, Level.No, Level.Turn);
     }
 
-    Button MakeButton(string name, Transform canvas, GameObject control, bool isRot)
-    {
-        var go = Make(name, parent: canvas, components: typeof(Image));
-        ((RectTransform)go.transform).sizeDelta = new Vector2(60, 60);
-        var ui = go.AddComponent<UI_Block_r>();
-        (ui.control, ui.isRot) = (control, isRot);
-        ui.rageBlock_r1 = Make(name + "Outline", parent: go.transform, components: typeof(RageSpline));
-        ui.rageBlock_r2 = Make(name + "Arrow", parent: go.transform, components: typeof(RageSpline));
-        return go.AddComponent<Button>();
-    }
-
-    protected GameObject MakeBlock(string name, Vector3 at, bool connected = false)
-    {
-        var block = Make(name, "Blocks/Block", position: at, components: typeof(Rigidbody));
-        block.GetComponent<Rigidbody>().isKinematic = true;
-        Box(block, new Vector3(2, 1, 1));
-        var status = block.AddComponent<BlockStatus>();
-        status.blockManager = Control.gameObject;
-        status.isConnected = status.isLocked = status.lastConnected = connected;
-        Box(Make(name + "Top", "Blocks/Block_Top", block.transform, at + new Vector3(0, 0.5f, 0)), new Vector3(2, 0.1f, 1), trigger: true);
-        var path = Make(name + "Path", parent: block.transform, position: at + new Vector3(0, 0.5f, 0)).transform;
-        Make("Point1", "PathPoint", path, at + new Vector3(-0.5f, 0.5f, 0));
-        Make("Point2", "PathPoint", path, at + new Vector3(0.5f, 0.5f, 0));
-        Make("fPointA", "fPoint", block.transform, at + new Vector3(-1, 0.5f, 0));
-        Make("fPointB", "fPoint", block.transform, at + new Vector3(1, 0.5f, 0));
-        return block;
-    }
-
-    protected Vector2 OnScreen(Vector3 world) => Cam.WorldToScreenPoint(world);
+    protected GameObject MakeBlock(string name, Vector3 at, bool connected = false) => Level.MakeBlock(name, at, connected);
+    protected Vector2 OnScreen(Vector3 world) => Level.OnScreen(world);
+    protected static void Tap(Vector2 at) => LevelScene.Tap(at);
+    protected static void Hold(Vector2 at) => LevelScene.Hold(at);
+    protected static void Drag(Vector2 from, Vector2 to) => LevelScene.Drag(from, to);
 
     /// <summary>Drags a block by its front face so that its centre goes to the target.</summary>
     protected void DragBlock(GameObject block, Vector3 target)
     {
-        Vector3 at = block.transform.position, grab = new Vector3(at.x, at.y, block.GetComponent<Collider>().bounds.min.z);
-        Drag(OnScreen(grab), OnScreen(grab + target - at));
+        Vector3 grab = LevelScene.Grab(block);
+        Drag(OnScreen(grab), OnScreen(grab + target - block.transform.position));
         Engine.Run(0.3f);
-    }
-
-    protected static void Tap(Vector2 at)
-    {
-        Input.Press(at);
-        Engine.Step();
-        Input.Release();
-        Engine.Step();
-    }
-
-    protected static void Hold(Vector2 at)
-    {
-        Input.Press(at);
-        Engine.Run(1f);
-        Input.Release();
-        Engine.Step();
-    }
-
-    /// <summary>A slow drag: the finger moves a little each frame, then rests before it lifts.</summary>
-    protected static void Drag(Vector2 from, Vector2 to, int frames = 60)
-    {
-        Input.Press(from);
-        Engine.Step();
-        for (int i = 1; i <= frames; i++)
-        {
-            Input.Move(from + (to - from) * ((float)i / frames));
-            Engine.Step();
-        }
-        Engine.Run(0.5f);
-        Input.Release();
-        Engine.Step();
     }
 }

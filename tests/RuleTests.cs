@@ -119,14 +119,9 @@ public class ProgressRuleTests : LevelTest
     {
         BuildLevel(new Vector3(-4, 0, 0), Vector3.zero);
         PlayerPrefs.SetInt("LevelComplete", 5);
-        var chest = Make("Chest", position: new Vector3(6, 0.5f, 0), components: new[] { typeof(AudioSource), typeof(AudioSource) });
-        Box(chest, Vector3.one, trigger: true);
-        var finish = chest.AddComponent<Puz0_TreasureFinish>();
-        (finish.mainCamera, finish.cameraPoint, finish.control, finish.levelNo) = (Cam.transform, Cam.transform, Control.transform, 3);
-        (finish.fadeInBG, finish.endTextBG, finish.endText) = (Make("Fade").AddComponent<UnityEngine.UI.Image>(), Make("EndBG").AddComponent<UnityEngine.UI.Image>(), Make("EndText").AddComponent<UnityEngine.UI.Text>());
-        (finish.ChestLid, finish.Relic, finish.ChestAura) = (Make("Lid").transform, Make("Relic").transform, Make("Aura").AddComponent<ParticleSystem>());
+        var finish = Level.MakeChest(new Vector3(6, 0.5f, 0), 3);
         Engine.Step();
-        Player.position = chest.transform.position;
+        Player.position = finish.transform.position;
         Engine.Run(17f);
         Assert.Equal("Relic 3 of 9 found", finish.endText.text);
         Assert.Equal(5, PlayerPrefs.GetInt("LevelComplete"));

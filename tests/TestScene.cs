@@ -9,24 +9,10 @@ public abstract class SceneTest
 {
     protected SceneTest() => Engine.Reset();
 
-    /// <summary>Makes an object with a name, tag, parent, world position and components.</summary>
-    protected static GameObject Make(string name, string tag = "Untagged", Transform parent = null, Vector3 position = default, params Type[] components)
-    {
-        var go = new GameObject(name) { tag = tag };
-        go.transform.SetParent(parent);
-        go.transform.position = position;
-        foreach (var t in components) go.AddComponent(t);
-        return go;
-    }
+    protected static GameObject Make(string name, string tag = "Untagged", Transform parent = null, Vector3 position = default, params Type[] components) =>
+        LevelScene.Make(name, tag, parent, position, components);
 
-    /// <summary>A box collider of that size on the object.</summary>
-    protected static Collider Box(GameObject go, Vector3 size, bool trigger = false)
-    {
-        var c = go.AddComponent<Collider>();
-        c.size = size;
-        c.isTrigger = trigger;
-        return c;
-    }
+    protected static Collider Box(GameObject go, Vector3 size, bool trigger = false) => LevelScene.Box(go, size, trigger);
 
     protected static void AssertNoScriptErrors() => Assert.Empty(Engine.Exceptions);
 }

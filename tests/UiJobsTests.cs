@@ -13,20 +13,6 @@ public class UiJobsTests : LevelTest
 
     static void Click(Button button) => button.OnPointerClick(new PointerEventData(EventSystem.current));
 
-    /// <summary>The level's end: a chest trigger holding Puz0_TreasureFinish with its music and effects sources.</summary>
-    Puz0_TreasureFinish BuildChest(int levelNo)
-    {
-        var chest = Make("Chest", position: new Vector3(6, 0.5f, 0), components: new[] { typeof(AudioSource), typeof(AudioSource) });
-        Box(chest, Vector3.one, trigger: true);
-        var finish = chest.AddComponent<Puz0_TreasureFinish>();
-        (finish.mainCamera, finish.cameraPoint, finish.control, finish.levelNo) = (Cam.transform, Make("CamPoint", position: new Vector3(6, 20, 2)).transform, Control.transform, levelNo);
-        (finish.fadeInBG, finish.endTextBG, finish.endText) = (Ui<Image>("Fade"), Ui<Image>("EndBG"), Ui<Text>("EndText"));
-        (finish.ChestLid, finish.Relic, finish.ChestAura) = (Make("Lid").transform, Make("Relic").transform, Make("Aura").AddComponent<ParticleSystem>());
-        (finish.camOrthoStart, finish.camOrthoEnd) = (10, 6);
-        (finish.aBackgroundMusic1, finish.aBackgroundMusic2, finish.aSoundWin) = (new AudioClip("music1"), new AudioClip("music2"), new AudioClip("win"));
-        return finish;
-    }
-
     [Fact]
     public void PublisherSplash()
     {
@@ -136,7 +122,7 @@ public class UiJobsTests : LevelTest
     Puz0_Menu BuildPauseMenu()
     {
         BuildLevel(new Vector3(-4, 0, 0), Vector3.zero);
-        var chest = BuildChest(3);
+        var chest = Level.MakeChest(new Vector3(6, 0.5f, 0), 3);
         var menu = Make("PauseMenu").AddComponent<Puz0_Menu>();
         (menu.menuGroup, menu.largeBG, menu.levelNo, menu.finishGameControl) = (Ui<CanvasGroup>("MenuGroup"), Ui<Image>("LargeBG"), 3, chest.transform);
         (menu.menuClick1, menu.menuClick2, menu.menuClick3) = (new AudioClip("open"), new AudioClip("leave"), new AudioClip("snap"));
@@ -187,7 +173,7 @@ public class UiJobsTests : LevelTest
     {
         BuildLevel(new Vector3(-4, 0, 0), Vector3.zero);
         PlayerPrefs.SetInt("LevelComplete", 3);
-        var finish = BuildChest(3);
+        var finish = Level.MakeChest(new Vector3(6, 0.5f, 0), 3);
         Engine.Step();
         Assert.Equal("levelStart", Analytics.Events.Single().name);
 
