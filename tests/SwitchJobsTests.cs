@@ -196,7 +196,7 @@ public class SwitchJobsTests : LevelTest
         Engine.Run(1.1f);
 
         StepOn(new Vector3(8, 0, 6));
-        Assert.Equal(On, p1.platform.GetComponentInChildren<Renderer>().sharedMaterial);
+        Assert.Equal(On, GameObject.FindWithTag("Puz0/Switch1").GetComponent<Renderer>().sharedMaterial);
         Assert.Equal(5, p1.helper.transform.position.x);
         StepOff();
         StepOn(Vector3.zero);
@@ -254,7 +254,7 @@ public class SwitchJobsTests : LevelTest
         Assert.Equal(90, p1.platform.eulerAngles.y, 2);
         StepOff();
         StepOn(new Vector3(12, 0, 6));
-        Assert.Equal(On, p4.platform.GetComponentInChildren<Renderer>().sharedMaterial);
+        Assert.Equal(On, GameObject.FindWithTag("Puz0/Switch4").GetComponent<Renderer>().sharedMaterial);
         StepOff();
         StepOn(new Vector3(0, 0, -7));
         Assert.Equal(Press, Sounds.oneShots.Last());

@@ -35,14 +35,12 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             Attach(transform);
             Engine.objects.Add(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public bool activeSelf => active;
@@ -95,19 +93,14 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() =>
-            components.OfType<T>().Concat(transform.children.Select(c => c.gameObject.GetComponentInChildren<T>())).FirstOrDefault(x => x != null);
-
-        public bool CompareTag(string t) => tag == t;
 
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(o => o.tag == tag && o.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, true);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true);
-        internal void SendMessage(string methodName, object value, bool withValue)
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        /// <summary>Calls the method of that name on every behaviour of this object, private ones too.</summary>
+        public void SendMessage(string methodName, object value)
         {
             foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
                 Engine.Invoke(mb, methodName, value);
@@ -135,8 +128,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
     }
@@ -191,8 +182,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine
@@ -254,8 +243,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
@@ -283,13 +270,10 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Translate(Vector3 d, Space space = Space.Self) => position += space == Space.Self ? rotation * d : d;
         public void Rotate(Vector3 euler, Space space = Space.Self) =>
             rotation = space == Space.Self ? rotation * Quaternion.Euler(euler) : Quaternion.Euler(euler) * rotation;
-        public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
 
         // Calls OnEnable/OnDisable down the hierarchy when it becomes active or inactive, and stops coroutines on deactivation.
         internal void ActiveChanged(bool nowActive)
@@ -308,7 +292,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
@@ -320,6 +303,5 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x <= xMax && p.y >= yMin && p.y <= yMax;
     }
 }

@@ -76,7 +76,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Collision

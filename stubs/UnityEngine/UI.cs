@@ -17,7 +17,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     /// <summary>A screen-space overlay canvas: its rect is the screen, in pixels.</summary>
