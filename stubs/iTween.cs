@@ -46,20 +46,16 @@ public class iTween : MonoBehaviour
         if (!add && kind != Kind.Value)
             foreach (var running in target.GetComponents<iTween>())
                 if (running.kind == kind && !running.add) Destroy(running);
-        var t = new iTween { gameObject = target, kind = kind, add = add, args = args };
+        var t = target.AddComponent<iTween>();
+        (t.kind, t.add, t.args) = (kind, add, args);
         t.delay = Float(args, "delay", 0);
         t.local = args.Contains("islocal") && (bool)args["islocal"];
         t.world = args.Contains("space") && args["space"].ToString().ToLowerInvariant() == "world";
         if (args.Contains("easetype")) t.ease = args["easetype"].ToString();
         if (args.Contains("looptype")) t.loop = args["looptype"].ToString();
-        if (t.delay <= 0)
-        {
-            t.Begin();
-            if (t.duration <= 0) { t.Apply(1); t.Complete(); return; }
-        }
-        var c = target.AddComponent<iTween>();
-        c.kind = t.kind; c.add = add; c.args = args; c.delay = t.delay; c.local = t.local; c.world = t.world; c.ease = t.ease; c.loop = t.loop;
-        c.begun = t.begun; c.duration = t.duration; c.from = t.from; c.to = t.to; c.isColor = t.isColor; c.colorFrom = t.colorFrom; c.colorTo = t.colorTo;
+        if (t.delay > 0) return;
+        t.Begin();
+        if (t.duration <= 0) { t.Apply(1); t.Complete(); }
     }
 
     Vector3 Current()
