@@ -174,12 +174,8 @@ namespace UnityEngine
         {
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            object[] args = Engine.ArgumentsFor(m, value);
-            if (!gameObject.activeInHierarchy) { Debug.LogError($"Coroutine '{methodName}' couldn't be started because the game object '{name}' is inactive!"); return null; }
-            IEnumerator routine;
-            try { routine = (IEnumerator)m.Invoke(this, args); }
-            catch (TargetInvocationException e) { Engine.Fail(e.InnerException); return null; }
-            return Engine.StartCoroutine(this, routine, methodName);
+            // Calling an iterator method runs none of its body; Engine.StartCoroutine refuses an inactive object.
+            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, Engine.ArgumentsFor(m, value)), methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
     }

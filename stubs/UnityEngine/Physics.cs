@@ -81,7 +81,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject => transform.gameObject;
         public Transform transform => collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
     }
 
@@ -94,7 +93,6 @@ namespace UnityEngine
         /// <summary>Setting it zeroes the velocity.</summary>
         public bool isKinematic { get => kinematic; set { kinematic = value; velocity = Vector3.zero; force = Vector3.zero; } }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         /// <summary>Changes the velocity by force / mass at the next physics step.</summary>
         public void AddForce(Vector3 f) { if (!kinematic) force += f; }
         internal void Step(float dt)
@@ -181,7 +179,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera; the main one is the first enabled camera tagged MainCamera.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float aspect => (float)Screen.width / Screen.height;
 
