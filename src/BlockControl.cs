@@ -464,7 +464,7 @@ public class BlockControl : MonoBehaviour {
                                 dragBlockConnected.Add(dragBlock);
                                 //Sets the connected block so that it is not the last connected block, allowing for rotation with its socket.
 
-                                if (!status.towerConnected)
+                                if (!blockStat.towerConnected)
                                 {
                                     status.lastConnected = false;
 
@@ -766,6 +766,7 @@ public class BlockControl : MonoBehaviour {
                                 blockStat.isLocked = false;
                                 blockStat.canClickIn = false;
                                 blockStat.towerConnected = false;
+                                blockStat.check = false;
                                 blockDisconnectEvent.Invoke();
                                 hit.collider.transform.parent.SetParent(null);
                                 audioS_effects.PlayOneShot(blockUnlock, 0.6f);

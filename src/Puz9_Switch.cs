@@ -221,6 +221,7 @@ public class Puz9_Switch : MonoBehaviour
             {
                 iTween.MoveAdd(switch4.gameObject, iTween.Hash("y", 0.25f, "time", 0.5f));
                 hitSwitch4 = false;
+                player.SetParent(null);
             }
 
         }

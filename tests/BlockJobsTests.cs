@@ -20,7 +20,6 @@ public class BlockJobsTests : LevelTest
         Assert.True(new Vector3(2, 0, 0) == first.transform.position);
         Assert.Equal(Link, Effects.oneShots.Single());
         Assert.True(Status(first).isLocked && Status(first).isConnected && Status(first).lastConnected);
-        Assert.False(Status(Tower).lastConnected);
         Assert.True(first.GetComponent<Rigidbody>().isKinematic);
         Assert.False(first.GetComponent<Collider>().enabled);
         Assert.False(RotateButton.gameObject.activeSelf);
@@ -116,15 +115,18 @@ public class BlockJobsTests : LevelTest
     public void ReleaseABlock()
     {
         BuildLevel(Vector3.zero, new Vector3(-0.5f, 0, 0));
-        var blocks = new[] { MakeBlock("B", new Vector3(6, 0, -4)), MakeBlock("D", new Vector3(10, 0, -4)), MakeBlock("E", new Vector3(14, 0, -4)) };
+        var blocks = new[] { MakeBlock("B", new Vector3(6, 0, -4)), MakeBlock("D", new Vector3(10, 0, -4)), MakeBlock("E", new Vector3(4, 0, -4)) };
         int released = 0;
         Control.blockDisconnectEvent.AddListener(() => released++);
         Engine.Step();
         for (int i = 0; i < 3; i++) DragBlock(blocks[i], new Vector3(2 + 2 * i, 0, 0));
         Assert.All(blocks, b => Assert.True(Status(b).isConnected));
         var (middle, last) = (blocks[1], blocks[2]);
-        Assert.False(Status(middle).lastConnected);
+        Assert.False(Status(blocks[0]).lastConnected || Status(middle).lastConnected);
 
+        // The first block sits on the tower, with the others linked beyond it.
+        Hold(OnScreen(blocks[0].transform.position + new Vector3(0, 0.55f, 0)));
+        Assert.Equal(No, Effects.oneShots.Last());
         Hold(OnScreen(middle.transform.position + new Vector3(0, 0.55f, 0)));
         Assert.Equal(No, Effects.oneShots.Last());
         Hold(OnScreen(Tower.transform.position + new Vector3(0, 0.55f, 0)));
@@ -137,6 +139,12 @@ public class BlockJobsTests : LevelTest
         Assert.False(Status(last).isConnected || Status(last).isLocked || Status(last).lastConnected);
         Assert.True(last.GetComponent<Collider>().enabled);
         Assert.True(Status(middle).lastConnected);
+
+        // E came straight in from in front of D, so it snapped still holding its socket; released, it links again.
+        DragBlock(last, new Vector3(6, 0, -4));
+        DragBlock(last, new Vector3(6, 0, 0));
+        Assert.True(Status(last).isConnected);
+        Assert.Equal(Link, Effects.oneShots.Last());
         AssertNoScriptErrors();
     }
 }

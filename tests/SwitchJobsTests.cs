@@ -291,6 +291,13 @@ public class SwitchJobsTests : LevelTest
         Engine.Run(3.1f);
         Assert.Equal(90, p1.platform.eulerAngles.y, 2);
         StepOff();
+        // Leaving switch 4 lets go of the player before its plate rises.
+        StepOn(new Vector3(0, 0, -7));
+        Engine.Run(3.1f);
+        StepOff();
+        Engine.Run(0.6f);
+        Assert.Null(Player.parent);
+        Assert.Equal(0.5f, Player.position.y, 3);
 
         StepOn(new Vector3(8, 0, 6));
         Engine.Run(9.6f);
