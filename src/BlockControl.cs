@@ -434,7 +434,7 @@ public class BlockControl : MonoBehaviour {
                                 Vector3 difference2 = dragBlock.position - fPointLastCon.position; //Offset
                                 // The tween lands the block so that its matching point sits on the
                                 // socket point, taking 0.2 seconds.
-                                iTween.MoveTo(dragBlock.gameObject, iTween.Hash("position", (fPoints[a].transform.position-difference2), "time", 0.2f, "easetype", "linear"));
+                                iTween.MoveTo(dragBlock.gameObject, iTween.Hash("position", (fPoints[a].transform.position+difference2), "time", 0.2f, "easetype", "linear"));
                                 blockStat.canRotate = true;
 
                             }

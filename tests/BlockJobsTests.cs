@@ -33,6 +33,14 @@ public class BlockJobsTests : LevelTest
         Assert.True(Status(second).isConnected);
         Assert.Equal(new[] { Link, Link }, Effects.oneShots);
         Assert.Equal(6, Control.movablePoints.Count);
+
+        // A tower path block (layer 9) lands beside the tower, its fPointB on the tower's fPointA.
+        var towerPath = MakeBlock("TowerPath", new Vector3(-4, 0, -3));
+        towerPath.layer = 9;
+        Engine.Step();
+        DragBlock(towerPath, new Vector3(-2.3f, 0, 0.2f));
+        Assert.True(new Vector3(-2, 0, 0) == towerPath.transform.position);
+        Assert.True(Status(towerPath).isConnected);
         AssertNoScriptErrors();
     }
 
