@@ -1209,11 +1209,13 @@ public class BlockControl : MonoBehaviour {
                 }
             }
 
+            // A path that found no first step holds only the player, who then stays put.
+            if (listPathAll[trColWrapNum].listEntry.Count == 0)
+                listPathAll[trColWrapNum].listEntry.Add(startPoint);
+
             //Calculate last position in list of path
             int trackLastListItem = listPathAll[trColWrapNum].listEntry.Count;
 
-            // This assumes every path has at least one entry. A path that is still empty would
-            // index -1 here.
             Transform checkEnd = (listPathAll[trColWrapNum].listEntry)[trackLastListItem - 1];
 
             float checkEndDistance;

@@ -79,6 +79,13 @@ public class BlockJobsTests : LevelTest
         Engine.Run(2f);
         Assert.True(points[2] == Player.position);
         Assert.False(Control.isMoving);
+
+        // With no first step from where he stands, the player stays put.
+        Player.position = new Vector3(5, 0.5f, 0);
+        Tap(OnScreen(new Vector3(8, 0.55f, 0)));
+        Engine.Run(1f);
+        Assert.True(new Vector3(5, 0.5f, 0) == Player.position);
+        Assert.False(Control.isMoving);
         AssertNoScriptErrors();
     }
 
