@@ -76,6 +76,7 @@ public class Puz3_Switch : MonoBehaviour {
 			// Parenting the player to the platform makes them turn with it; OnTriggerExit
 			// unparents them.
 			player.parent = switch1.parent;
+			blockRotPlaceholder = null;
 			
 			for(int a=0; a<blockfPoints.Count; a++)
 			{
@@ -99,6 +100,9 @@ public class Puz3_Switch : MonoBehaviour {
 			else
 			{
 				audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+				// The platform stays still, so the block on its pivot is let go at once.
+				if(blockRotPlaceholder != null)
+					blockRotPlaceholder.parent = null;
 			}
 			
 		}
@@ -144,9 +148,9 @@ public class Puz3_Switch : MonoBehaviour {
 		// angles and do not add up.
 		iTween.RotateTo(switch1.parent.gameObject, iTween.Hash( "y", initialRot+adjRot, "time", 1f, "easetype", "linear"));
 		yield return new WaitForSeconds(2);
-		// Assumes a block was found on fPointRot; if none was, blockRotPlaceholder stays null and
-		// this throws.
-		blockRotPlaceholder.parent = null;
+		// Lets go of the block found on fPointRot, if there was one.
+		if(blockRotPlaceholder != null)
+			blockRotPlaceholder.parent = null;
 		controlScript.canMove = true;
 		controlScript.canDrag = true;
 	}

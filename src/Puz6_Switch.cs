@@ -94,6 +94,7 @@ public class Puz6_Switch : MonoBehaviour
 			// The player is parented here, before the count check, so they are carried even when
 			// the platform does not turn.
 			player.SetParent(switch1.parent);
+			blockRotPlaceholder = null;
 
 			for (int i=0; i<blockfPoints.Count; i++)
 			{
@@ -120,6 +121,9 @@ public class Puz6_Switch : MonoBehaviour
 			else
 			{
 				audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+				// The platform stays still, so the block on its pivot is let go at once.
+				if (blockRotPlaceholder != null)
+					blockRotPlaceholder.SetParent(null);
 			}
 		}
 
@@ -130,6 +134,7 @@ public class Puz6_Switch : MonoBehaviour
 			hitSwitch2 = true;
 
 			player.SetParent(switch2.parent);
+			blockRotPlaceholder = null;
 
 			for (int i=0; i<blockfPoints.Count; i++)
 			{
@@ -151,6 +156,9 @@ public class Puz6_Switch : MonoBehaviour
 			else
 			{
 				audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+				// The platform stays still, so the block on its pivot is let go at once.
+				if (blockRotPlaceholder != null)
+					blockRotPlaceholder.SetParent(null);
 			}
 		}
 	}
@@ -213,11 +221,11 @@ public class Puz6_Switch : MonoBehaviour
 		iTween.RotateTo(switch1.parent.gameObject, iTween.Hash(
 			"y", initialRot1 - adjRot, "time", 1, "easetype", "linear"));
 
-		// Two seconds covers the one-second turn plus slack before the block is released. If no
-		// block matched on entry, blockRotPlaceholder is whatever the last switch set, and it
-		// stays null if nothing has ever matched.
+		// Two seconds covers the one-second turn plus slack before the block is released, if a
+		// block matched on entry.
 		yield return new WaitForSeconds(2f);
-		blockRotPlaceholder.SetParent(null);
+		if (blockRotPlaceholder != null)
+			blockRotPlaceholder.SetParent(null);
 		controlScript.canMove = true;
 		controlScript.canDrag = true;
 
@@ -255,7 +263,8 @@ public class Puz6_Switch : MonoBehaviour
 			"y", initialRot2 - adjRot, "time", 1, "easetype", "linear"));
 
 		yield return new WaitForSeconds(2f);
-		blockRotPlaceholder.SetParent(null);
+		if (blockRotPlaceholder != null)
+			blockRotPlaceholder.SetParent(null);
 		controlScript.canMove = true;
 		controlScript.canDrag = true;
 	}

@@ -122,6 +122,7 @@ public class Puz7_Switch : MonoBehaviour
 			iTween.MoveAdd(switch1.gameObject, iTween.Hash(
 				"y", -0.25f, "time", 0.5f));
 			hitSwitch1 = true;
+			blockRotPlaceholder = null;
 
 			for (int i=0; i<blockfPoints.Count; i++)
 			{
@@ -143,6 +144,9 @@ public class Puz7_Switch : MonoBehaviour
 			else
 			{
 				audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+				// The platform stays still, so the block on its pivot is let go at once.
+				if (blockRotPlaceholder != null)
+					blockRotPlaceholder.SetParent(null);
 			}
 			hitSwitch1 = true;
 
@@ -153,6 +157,7 @@ public class Puz7_Switch : MonoBehaviour
 			iTween.MoveAdd(switch2.gameObject, iTween.Hash(
 				"y", -0.25f, "time", 0.5f));
 			hitSwitch2 = true;
+			blockRotPlaceholder = null;
 
 			for (int i=0; i<blockfPoints.Count; i++)
 			{
@@ -174,6 +179,9 @@ public class Puz7_Switch : MonoBehaviour
 			else
 			{
 				audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+				// The platform stays still, so the block on its pivot is let go at once.
+				if (blockRotPlaceholder != null)
+					blockRotPlaceholder.SetParent(null);
 			}
 			hitSwitch2 = true;
 
@@ -377,7 +385,8 @@ public class Puz7_Switch : MonoBehaviour
 			"y", initialRot1 - adjRot1, "time", 1f, "easetype", "linear"));
 
 		yield return new WaitForSeconds(2f);
-		blockRotPlaceholder.SetParent(null);
+		if (blockRotPlaceholder != null)
+			blockRotPlaceholder.SetParent(null);
 		controlScript.canMove = true;
 		controlScript.canDrag = true;
 
@@ -420,7 +429,8 @@ public class Puz7_Switch : MonoBehaviour
 			"y", initialRot2 - adjRot2, "time", 1f, "easetype", "linear"));
 
 		yield return new WaitForSeconds(2f);
-		blockRotPlaceholder.SetParent(null);
+		if (blockRotPlaceholder != null)
+			blockRotPlaceholder.SetParent(null);
 		controlScript.canMove = true;
 		controlScript.canDrag = true;
 	}

@@ -122,6 +122,7 @@ public class Puz8_Switch : MonoBehaviour
             //switch starts
             iTween.MoveAdd(switch1.gameObject, iTween.Hash("y", -0.25f, "time", .5f));
             hitSwitch1 = true;
+            blockRotPlaceholder = null;
 
             for (int i = 0; i < blockfPoints.Count; i++)
             {
@@ -147,6 +148,9 @@ public class Puz8_Switch : MonoBehaviour
             else
             {
                 audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+                // The platform stays still, so the block on its pivot is let go at once.
+                if (blockRotPlaceholder != null)
+                    blockRotPlaceholder.SetParent(null);
             }
 
             hitSwitch1 = true;
@@ -194,6 +198,7 @@ public class Puz8_Switch : MonoBehaviour
             //switch starts
             iTween.MoveAdd(switch4.gameObject, iTween.Hash("y", -0.25f, "time", .5f));
             hitSwitch4 = true;
+            blockRotPlaceholder = null;
             for (int i = 0; i < blockfPoints.Count; i++)
             {
                 if (Vector3.Distance(blockfPoints[i].position, fPointRot2.position) < 0.1f && blockfPoints[i].name != fPointRot2.name)
@@ -212,6 +217,9 @@ public class Puz8_Switch : MonoBehaviour
             else
             {
                 audioEffects.PlayOneShot(aEffectButton2, 0.6f);
+                // The platform stays still, so the block on its pivot is let go at once.
+                if (blockRotPlaceholder != null)
+                    blockRotPlaceholder.SetParent(null);
             }
 
             hitSwitch4 = true;
@@ -293,8 +301,9 @@ public class Puz8_Switch : MonoBehaviour
         // Waits 2 s while the tween takes 1 s, so the block is released only after the platform
         // has stopped.
         yield return new WaitForSeconds(2);
-        // This throws if no block was found on the rotation point.
-        blockRotPlaceholder.SetParent(null);
+        // Lets go of the block found on the rotation point, if there was one.
+        if (blockRotPlaceholder != null)
+            blockRotPlaceholder.SetParent(null);
 
         controlScript.canMove = true;
         controlScript.canDrag = true;
@@ -377,7 +386,8 @@ public class Puz8_Switch : MonoBehaviour
         iTween.RotateTo(switch4.parent.gameObject, iTween.Hash("y", (initialRot2 - adjRot2), "time", 1, "easetype", "linear"));
 
         yield return new WaitForSeconds(2);
-        blockRotPlaceholder.SetParent(null);
+        if (blockRotPlaceholder != null)
+            blockRotPlaceholder.SetParent(null);
 
         controlScript.canMove = true;
         controlScript.canDrag = true;

@@ -116,6 +116,7 @@ public class Puz9_Switch : MonoBehaviour
                 // Parenting the player to the switch makes it follow the switch as it sinks and as
                 // the platform rotates.
                 player.SetParent(switch1);
+                blockRotPlaceholder = null;
 
                 for (int i = 0; i < blockfPoints.Count; i++)
                 {
@@ -135,6 +136,11 @@ public class Puz9_Switch : MonoBehaviour
                 if (rot_col_Status1.counter == 2)
                 {
                     StartCoroutine("iSwitch1");
+                }
+                // The platform stays still, so the block on its pivot is let go at once.
+                else if (blockRotPlaceholder != null)
+                {
+                    blockRotPlaceholder.SetParent(null);
                 }
 
                 hitSwitch1 = true;
@@ -168,7 +174,7 @@ public class Puz9_Switch : MonoBehaviour
                 iTween.MoveAdd(switch4.gameObject, iTween.Hash("y", -0.25f, "time", 0.5f));
                 hitSwitch4 = true;
                 player.SetParent(switch4);
-
+                blockRotPlaceholder = null;
 
                 for (int i = 0; i < blockfPoints.Count; i++)
                 {
@@ -185,6 +191,10 @@ public class Puz9_Switch : MonoBehaviour
                 if (rot_col_Status2.counter == 2)
                 {
                     StartCoroutine("iSwitch4");
+                }
+                else if (blockRotPlaceholder != null)
+                {
+                    blockRotPlaceholder.SetParent(null);
                 }
 
                 hitSwitch4 = true;
@@ -260,9 +270,9 @@ public class Puz9_Switch : MonoBehaviour
             iTween.RotateTo(switch1.parent.gameObject, iTween.Hash("y", initialRot1 - adjRot1, "time", 1f, "easetype", "linear"));
 
             yield return new WaitForSeconds(2);
-            // Assumes a block was picked in OnTriggerEnter; if none was near the rotation point
-            // this reference is null or an earlier block.
-            blockRotPlaceholder.SetParent(null);
+            // Lets go of the block picked in OnTriggerEnter, if one was near the rotation point.
+            if (blockRotPlaceholder != null)
+                blockRotPlaceholder.SetParent(null);
             controlScript.gameObject.SetActive(true);
         }
 
@@ -328,7 +338,8 @@ public class Puz9_Switch : MonoBehaviour
             iTween.RotateTo(switch4.parent.gameObject, iTween.Hash("y", initialRot2 - adjRot2, "time", 1f, "easetype", "linear"));
 
             yield return new WaitForSeconds(2);
-            blockRotPlaceholder.SetParent(null);
+            if (blockRotPlaceholder != null)
+                blockRotPlaceholder.SetParent(null);
             controlScript.gameObject.SetActive(true);
         }
 

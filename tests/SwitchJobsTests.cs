@@ -96,7 +96,6 @@ public class SwitchJobsTests : LevelTest
     {
         BuildSwitchLevel();
         var p = Platform("Puz0/Switch1", Vector3.zero, typeof(Puz0_rot_col));
-        p.other.transform.position = new Vector3(-8, 0, -8);
         Switch("Puz0/Switch2", new Vector3(12, 0, -8));
         if (script == typeof(Puz3_Switch))
         {
@@ -109,12 +108,26 @@ public class SwitchJobsTests : LevelTest
             (s.fPointRot1, s.fPointRot2, s.rotColHelp1, s.rotColHelp2) = (p.fPointRot, p.fPointRot, p.helper, Make("Helper2", components: typeof(Puz0_rot_col)));
             (s.control, s.soundManager, s.aEffectButton1, s.aEffectButton2) = (Control.transform, SoundManager, Press, Refuse);
         }
+        // Two blocks in the helper, none on the pivot: the platform turns there and back, and control returns.
+        p.other.transform.position = new Vector3(-2, 0, 0);
+        p.pivotBlock.transform.position = new Vector3(2, 0, 2);
+        Engine.Step();
+        for (int press = 0; press < 2; press++)
+        {
+            StepOn(Vector3.zero);
+            Engine.Run(3.1f);
+            Assert.Equal(press == 0 ? turned : 0, p.platform.eulerAngles.y, 2);
+            Assert.True(Control.canMove && Control.canDrag);
+            StepOff();
+        }
+        p.pivotBlock.transform.position = new Vector3(2, 0, 0);
+        p.other.transform.position = new Vector3(-8, 0, -8);
         Engine.Step();
 
         StepOn(Vector3.zero);
         Assert.Equal(Refuse, Sounds.oneShots.Last());
         Engine.Run(3f);
-        Assert.Equal(0, p.platform.eulerAngles.y);
+        Assert.Equal(0, p.platform.eulerAngles.y, 2);
         StepOff();
 
         p.other.transform.position = new Vector3(-2, 0, 0);
