@@ -47,6 +47,7 @@ public class Puz7_Switch : MonoBehaviour
 	/// </summary>
 	private float adjRot1Switch = 1, adjRot2Switch = 1;
 	private bool rotRight;
+	private bool rotRight2;
 	private bool switchOrderBroken;
 	private int switchhOrderCounter = 1;
 
@@ -411,16 +412,16 @@ public class Puz7_Switch : MonoBehaviour
 
 		player.SetParent(switch2.parent);
 
-		if (rotRight == false)
+		if (rotRight2 == false)
 		{
-			rotRight = true;
+			rotRight2 = true;
 			// For platform 2, the default direction is +90 from the start angle, which is opposite
 			// to platform 1.
 			adjRot2 = -90 * adjRot2Switch;
 		}
 		else
 		{
-			rotRight = false;
+			rotRight2 = false;
 			adjRot2 = 0 * adjRot2Switch;
 		}
 

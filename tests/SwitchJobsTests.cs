@@ -218,6 +218,11 @@ public class SwitchJobsTests : LevelTest
         Assert.Equal(90, p1.platform.eulerAngles.y, 2);
         Assert.True(Control.canMove && Control.canDrag);
         StepOff();
+        // Platform 2 keeps its own turn: its first press turns it, whatever platform 1 did.
+        StepOn(new Vector3(0, 0, -7));
+        Engine.Run(3.5f);
+        Assert.Equal(90, p2.platform.eulerAngles.y, 2);
+        StepOff();
 
         StepOn(new Vector3(12, 0, 0));
         Engine.Step();
