@@ -90,7 +90,8 @@ public class SliderControl : MonoBehaviour {
 
 	/// <summary>
 	/// The blank is the value equal to the list's count. For [2,1,3,4] the only inversion is (2,1),
-	/// so the count is odd and this returns false.
+	/// so the count is odd and this returns false. With an even width each row between the blank
+	/// and its home (the last row) counts too: [4,1,2,3] has no inversion, yet is false.
 	/// </summary>
 	public bool isSolvable(List<int> puzzle) {
 		int invCount = 0;
@@ -111,8 +112,13 @@ public class SliderControl : MonoBehaviour {
 						invCount++;
 					}
 				}
+			} else {
+				emptyTileRow = i / n;
 			}
 		} 
+		if (n % 2 == 0) {
+			invCount += n - 1 - emptyTileRow;
+		}
 		
 			return invCount % 2 == 0;
 	}

@@ -131,12 +131,15 @@ public class ProgressRuleTests : LevelTest
 public class SliderRuleTests : SceneTest
 {
     [Fact]
-    public void SolvableOrdersHaveAnEvenCountOfInversionsNotCountingTheBlank()
+    public void SolvableOrdersHaveAnEvenCountOfInversionsNotCountingTheBlankPlusItsRowsFromHomeOnAnEvenWidth()
     {
         var slider = Make("Slider").AddComponent<SliderControl>();
         Assert.True(slider.isSolvable(new List<int> { 1, 2, 3, 4 }));
         Assert.False(slider.isSolvable(new List<int> { 2, 1, 3, 4 }));
         Assert.True(slider.isSolvable(new List<int> { 1, 2, 4, 3 }));
+        // An even width counts the rows between the blank and the last row too.
+        Assert.False(slider.isSolvable(new List<int> { 4, 1, 2, 3 }));
+        Assert.True(slider.isSolvable(new List<int> { 1, 4, 3, 2 }));
         Assert.True(slider.isSolvable(new List<int> { 2, 3, 1, 4, 5, 6, 7, 8, 9 }));
         Assert.False(slider.isSolvable(new List<int> { 1, 2, 3, 4, 5, 6, 8, 7, 9 }));
     }
