@@ -23,8 +23,7 @@ public class Puz1_Guide_Tut : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows once per scene; the flag is only set at the end of iDescription, so an entry during
-	/// those 5 s can start a second run.
+	/// Shows once per scene; the flag is set on the first entry, so no second run can start.
 	/// </summary>
 	void OnTriggerEnter(Collider col)
 	{
@@ -32,6 +31,7 @@ public class Puz1_Guide_Tut : MonoBehaviour {
 		{
 			if (col.tag == "Player")
 			{	
+				shownGuideDesciption = true;
 				StartCoroutine("iDescription");
 			}
 		}
@@ -47,6 +47,7 @@ public class Puz1_Guide_Tut : MonoBehaviour {
 		{
 			otherUIScript.StopCoroutine("Tutorial");
 			otherUIScript.StopCoroutine("TypeIn");
+			otherUIScript.talking = false;
 
 			msg = " ";
 			StartCoroutine("TypeIn");

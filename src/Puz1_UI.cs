@@ -12,6 +12,7 @@ public class Puz1_UI : MonoBehaviour {
 	public Text textComp;
 	public float startDelay;
 	public float typeDelay = 0.2f;
+	private int typeInRun;
 
 	public GameObject control;
 	private BlockControl controlScript;
@@ -286,10 +287,11 @@ public class Puz1_UI : MonoBehaviour {
 
 	public IEnumerator TypeIn()
 	{
+		int run = ++typeInRun;
 		yield return new WaitForSeconds(startDelay);
 		
-		// One more letter each step, up to the whole message.
-		for (int i = 0; i <= msg.Length; i++)
+		// One more letter each step, up to the whole message, until a newer run takes the text.
+		for (int i = 0; i <= msg.Length && run == typeInRun; i++)
 		{
 			textComp.text = msg.Substring(0, i);
 			yield return new WaitForSeconds(typeDelay);

@@ -62,12 +62,15 @@ public class TutorialJobTests : LevelTest
         Assert.Equal("\nTouch\nto rotate blocks", ui.textComp.text);
         Engine.Run(5f);
         Assert.Equal("\nTouch and hold\nto release blocks", ui.textComp.text);
-        Engine.Run(4f);
 
+        // The guide cuts the story short; the next tap on the link tells it again.
         Player.position = guide.transform.position;
-        Engine.Run(5f);
+        Engine.Run(6f);
         Assert.Equal("You found a guide! \nUse these guide positions \nto help connect your path. ", guide.textComp.text);
         Assert.Equal(1, guide.textComp.canvasRenderer.GetAlpha());
+        ui.StartTextStory();
+        Engine.Run(1.5f);
+        Assert.Equal("\nTouch\nto rotate blocks", ui.textComp.text);
 
         Player.position = sw.transform.position;
         Engine.Run(0.6f);
@@ -82,6 +85,18 @@ public class TutorialJobTests : LevelTest
         Assert.Equal("\nUse\nto move block UP or DOWN ", ui.textComp.text);
         Assert.True(events.blockPoints[3].position == events.blocks[3].position);
         Assert.Equal(0, events.Landscape2.position.y, 3);
+
+        // Typed slower, a replay starts typing before the last run ends: only the newer run writes, so the text only grows.
+        ui.typeDelay = 0.25f;
+        ui.StartTextStory();
+        Engine.Run(5.3f);
+        ui.StartTextStory();
+        Engine.Run(1.1f);
+        for (int i = 0, shown = 0; i < 60; i++, Engine.Step())
+        {
+            Assert.True(ui.textComp.text.Length >= shown);
+            shown = ui.textComp.text.Length;
+        }
         AssertNoScriptErrors();
     }
 }
