@@ -10,6 +10,7 @@ public class UI_Zoom : MonoBehaviour {
 	public Vector2 dragPosX;
 
 	public Vector2 zoomPoint;
+	bool dragging;
 
 	void OnEnable () {
 		IT_Gesture.onDraggingStartE += OnDraggingStart;
@@ -39,7 +40,8 @@ public class UI_Zoom : MonoBehaviour {
 		Ray ray = Camera.main.ScreenPointToRay (dragInfo.pos);
 		startAngle = 0;
 		RaycastHit hitInfo;
-		if (Physics.Raycast(ray, out hitInfo) && hitInfo.collider.transform.tag == "UI_Zoom") {
+		dragging = Physics.Raycast(ray, out hitInfo) && hitInfo.collider.transform.tag == "UI_Zoom";
+		if (dragging) {
 			Debug.Log ("test");
 			zoomPoint = Camera.main.WorldToScreenPoint (dragObj1.position);
 			dragPosNew= dragInfo.pos - zoomPoint;
@@ -51,6 +53,10 @@ public class UI_Zoom : MonoBehaviour {
 	
 	void OnDragging(DragInfo dragInfo) {
 
+		// Only a drag that started on the zoom object turns it.
+		if (!dragging) {
+			return;
+		}
 		dragPosNew= dragInfo.pos - zoomPoint;
 		float angle = Mathf.Atan2(dragPosNew.y, dragPosNew.x)*Mathf.Rad2Deg;
 		// From (100,0) to (0,100) relative to the object, the angle goes from 0° to 90°, so the

@@ -211,6 +211,10 @@ public class GestureJobsTests : SceneTest
         Engine.Run(1.6f);
         Assert.Equal(90, block.transform.eulerAngles.y, 2);
         Assert.False(dial.rotating);
+
+        // A drag that starts off the zoom object leaves it as it is.
+        LevelScene.Drag(centre + new Vector2(300, 0), centre + new Vector2(300, 200));
+        Assert.Equal(100, zoom.dragObj1.eulerAngles.z, 1);
         AssertNoScriptErrors();
     }
 }
