@@ -132,11 +132,10 @@ public class Puz0_TreasureFinish : MonoBehaviour {
 
 	void OnTriggerEnter(Collider col)
 	{
-		if(col.tag == "Player")
+		if(col.tag == "Player" && !levelFinished)
 		{
 			levelFinished = true;
-			// This starts on every player entry. levelFinished is set but never checked, so a
-			// second entry replays the sequence and reports again.
+			// Only the first entry starts the sequence and reports.
 			StartCoroutine(iSwitchFinish(0.0f));
 
 			// Minutes since scene load, e.g. 150 s gives 2.5.

@@ -142,7 +142,7 @@ public class Puz1_Events : MonoBehaviour {
 		yield return new WaitForSeconds(4f);
 
 		// Moves the blocks from index 3 on, the ones iSequence1 leaves in place.
-		for(int i = 3; i < blockPoints.Count; i++)
+		for(int i = 3; i < blocks.Length; i++)
 		{
 			iTween.MoveTo(blocks[i].gameObject, iTween.Hash("position", blockPoints[i], "time", 2));
 			yield return new WaitForSeconds(0.5f);

@@ -38,10 +38,10 @@ public class Puz2_Switch : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider col) {
 		
-		if (col.tag == "Puz0/Switch1")
+		if (col.tag == "Puz0/Switch1" && !hitSwitch1)
 		{			
-			// Sinks the switch by 0.25 units; it is never raised again here, and hitSwitch1 is not
-			// checked, so each new entry starts another sequence.
+			// Sinks the switch by 0.25 units; it is never raised again here, and only the first
+			// entry starts the sequence.
 			iTween.MoveAdd(switch1.gameObject, iTween.Hash( "y", -0.25f, "time", 0.5f));			
 			hitSwitch1 = true;
 			

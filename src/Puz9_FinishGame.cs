@@ -101,9 +101,9 @@ public class Puz9_FinishGame : MonoBehaviour
 
     void OnTriggerEnter(Collider col)
     {
-        if (col.tag == "Player")
+        if (col.tag == "Player" && !levelFinished)
         {
-            // Stays true on re-entry, but each entry starts another ending and reports again.
+            // Only the first entry starts the ending and reports.
             levelFinished = true;
             StartCoroutine(iSwitch1(0f));
 

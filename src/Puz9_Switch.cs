@@ -299,6 +299,7 @@ public class Puz9_Switch : MonoBehaviour
             // then moves each block to its point half a second apart.
             if (!hitSwitch2 && !sceneSwitchActivated)    //1st press
             {
+                sceneSwitchActivated = true;
                 iTween.MoveTo(mainCamera.gameObject, iTween.Hash("position", cameraPoints[1], "time", 7f, "easetype", "easeInOutQuad"));
                 if (publish)
                 {
@@ -310,7 +311,6 @@ public class Puz9_Switch : MonoBehaviour
                         yield return new WaitForSeconds(0.5f);
                     }
                 }
-                sceneSwitchActivated = true;
             }
         }
 
