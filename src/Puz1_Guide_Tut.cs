@@ -71,7 +71,6 @@ public class Puz1_Guide_Tut : MonoBehaviour {
 	
 		textBG.CrossFadeAlpha(0.0f , 1.5f , true);
 		textComp.CrossFadeAlpha(0.0f, 1.5f, false);
-		shownGuideDesciption = true;
 	}
 
 	public IEnumerator TypeIn()
