@@ -249,7 +249,7 @@ public class BlockControl : MonoBehaviour {
 
         if (block.GetComponent<BlockStatus>().upDown_colliding)
         {
-            blockColUpDown = true; ;
+            blockColUpDown = true;
         }
         else
         {
@@ -338,7 +338,7 @@ public class BlockControl : MonoBehaviour {
                     // The block is steered by velocity instead of position so physics collisions
                     // still apply. With speed 15 and a 2 unit gap the velocity is 30, which is
                     // clamped to maxSpeed 20.
-                    Vector3 targetVelocity = (touchPathPosition - new Vector3(hitPos.x, hitPos.y, hitPos.z)) * speed;
+                    Vector3 targetVelocity = (touchPathPosition - hitPos) * speed;
                     if (targetVelocity.magnitude > maxSpeed)
                     {
                         targetVelocity *= maxSpeed / targetVelocity.magnitude;
@@ -1216,12 +1216,9 @@ public class BlockControl : MonoBehaviour {
             //Calculate last position in list of path
             int trackLastListItem = listPathAll[trColWrapNum].listEntry.Count;
 
-            Transform checkEnd = (listPathAll[trColWrapNum].listEntry)[trackLastListItem - 1];
+            Transform checkEnd = listPathAll[trColWrapNum].listEntry[trackLastListItem - 1];
 
-            float checkEndDistance;
-            checkEndDistance = Vector3.Distance(checkEnd.position, finalPoint);
-
-            closestEndPointDist.Add(checkEndDistance);
+            closestEndPointDist.Add(Vector3.Distance(checkEnd.position, finalPoint));
         }
 
         int distanceCheckInt = 0; //Looks through all end position distances and eliminates distances
@@ -1232,10 +1229,9 @@ public class BlockControl : MonoBehaviour {
         float endDistance = 100;
         foreach (float distList in closestEndPointDist)
         {
-            float distanceTemp = (float)distList;
-            if (distanceTemp < endDistance)
+            if (distList < endDistance)
             {
-                endDistance = distanceTemp;
+                endDistance = distList;
                 closestEndPointIndex[0] = distanceCheckInt;
             }
             distanceCheckInt++;
@@ -1244,8 +1240,7 @@ public class BlockControl : MonoBehaviour {
         distanceCheckInt = 0;
         foreach (float distList in closestEndPointDist)
         {
-            float distanceTemp = (float)distList;
-            if (distanceTemp == endDistance)
+            if (distList == endDistance)
             {
                 closestEndPointIndex.Add(distanceCheckInt);
             }
@@ -1261,7 +1256,7 @@ public class BlockControl : MonoBehaviour {
             {
                 for (int ccIndex = 0; ccIndex < listPathAll[cEPIListPathAll].listEntry.Count; ccIndex++)
                 {
-                    Transform point1 = (listPathAll[cEPIListPathAll].listEntry)[ccIndex];
+                    Transform point1 = listPathAll[cEPIListPathAll].listEntry[ccIndex];
                     Transform point2 = null;
 
                     if (ccIndex == listPathAll[cEPIListPathAll].listEntry.Count - 1) //point1 at end
@@ -1270,11 +1265,9 @@ public class BlockControl : MonoBehaviour {
                     }
                     else
                     {
-                        point2 = (listPathAll[cEPIListPathAll].listEntry)[ccIndex + 1];
+                        point2 = listPathAll[cEPIListPathAll].listEntry[ccIndex + 1];
                     }
-                    float pairDistance;
-                    pairDistance = Vector3.Distance(point1.position, point2.position);
-                    pairDist += pairDistance;
+                    pairDist += Vector3.Distance(point1.position, point2.position);
 
                 }
 
