@@ -53,7 +53,6 @@ public class Puz0_HitCircle : MonoBehaviour
     /// </summary>
     public static Vector4 hexColor(float r, float g, float b, float a)
     {
-        Vector4 color = new Vector4(r / 255.0f, g / 255.0f, b / 255.0f, a / 255.0f);
-        return color;
+        return new Vector4(r / 255.0f, g / 255.0f, b / 255.0f, a / 255.0f);
     }
 }

@@ -300,8 +300,7 @@ public class Puz1_UI : MonoBehaviour {
 
 	public static Vector4 hexColor(float r, float g, float b, float a)
 	{
-		Vector4 c = new Vector4((r)/255, (g)/255, (b)/255, (a)/255);
-		return c;
+		return new Vector4(r/255, g/255, b/255, a/255);
 	}
 
 	/// <summary>

@@ -184,7 +184,7 @@ using PaperPlaneTools;
 						iTween.Stop(relicCurrent.gameObject);
 						// Stops the previous relic's spin and turns it to the nearest multiple of
 						// 90°, e.g. 133° becomes 90°.
-						rotCounter = (Mathf.Round(relicCurrent.eulerAngles.y / 90f)) * 90;
+						rotCounter = Mathf.Round(relicCurrent.eulerAngles.y / 90f) * 90;
 						iTween.RotateTo(relicCurrent.gameObject, iTween.Hash("y", rotCounter, "time", 2f, "easetype", "linear"));
 					}
 
@@ -317,7 +317,7 @@ using PaperPlaneTools;
 			yield return new WaitForSeconds (0);
 
 			// Spins the relic endlessly until another tap stops it.
-			iTween.RotateAdd ( relicCurrent.gameObject,  (iTween.Hash("y",360f, "time",5f, "looptype","loop", "easetype","linear")));
+			iTween.RotateAdd ( relicCurrent.gameObject,  iTween.Hash("y",360f, "time",5f, "looptype","loop", "easetype","linear"));
 		}
 
     }

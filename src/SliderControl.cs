@@ -96,28 +96,27 @@ public class SliderControl : MonoBehaviour {
 	public bool isSolvable(List<int> puzzle) {
 		int invCount = 0;
 		int puzzleWidth = (int) Mathf.Sqrt(puzzle.Count);
-		int n = puzzleWidth;
 		int emptyTileRow = 0;
 
 		// Loop though each tile to get the count of the inversion.
 		for (int i = 0; i < puzzle.Count; i++) {
 			// Skip if the value is the blank.
 			// That does not count as an inversion.
-			if (puzzle[i] != (puzzle.Count)) {
+			if (puzzle[i] != puzzle.Count) {
 				for (int j = i + 1; j < puzzle.Count; j++) {
 					// For every pair of tiles: if the first tile is less than the 
 					// second tile AND the second tile is not blank, 
 					// then it is an inversion.
-					if (puzzle[i] > puzzle[j] && puzzle[j] != (puzzle.Count)) {
+					if (puzzle[i] > puzzle[j] && puzzle[j] != puzzle.Count) {
 						invCount++;
 					}
 				}
 			} else {
-				emptyTileRow = i / n;
+				emptyTileRow = i / puzzleWidth;
 			}
 		} 
-		if (n % 2 == 0) {
-			invCount += n - 1 - emptyTileRow;
+		if (puzzleWidth % 2 == 0) {
+			invCount += puzzleWidth - 1 - emptyTileRow;
 		}
 		
 			return invCount % 2 == 0;

@@ -34,11 +34,11 @@ public class UI_MainM : MonoBehaviour {
 	public void BeginMainM () {
 		Debug.Log ("got here");
 		if (!menuOn) {	
-			(this.mainMenuAnim).SetTrigger("AnimIn");
+			mainMenuAnim.SetTrigger("AnimIn");
 			menuAnimating = true;
 			menuOn = true;
 		} else {
-			(this.mainMenuAnim).SetTrigger("AnimOut");
+			mainMenuAnim.SetTrigger("AnimOut");
 			menuAnimating = true;
 			menuOn = false;
 		}
