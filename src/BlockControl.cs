@@ -1067,7 +1067,7 @@ public class BlockControl : MonoBehaviour {
 
     void PathFromPlayer()
     {
-        int lisitter = 1;
+        int lastPathIndex = 1;
 
         //variable for determining path direction
         notGetToTouch = true;
@@ -1094,12 +1094,12 @@ public class BlockControl : MonoBehaviour {
         int listIterator = 0;
         // The bound is re-read every pass. Branches appended to listPathAll during a pass extend
         // the loop so those branches get grown too.
-        for (int list = 0; list < lisitter + 1; list++) //Create different paths if they exist
+        for (int list = 0; list < lastPathIndex + 1; list++) //Create different paths if they exist
         {
             // On the first pass the branch counter restarts at 0, so only branches created in this
             // call are counted.
             if (listIterator == 0)
-                lisitter = 0;
+                lastPathIndex = 0;
             if (listPathAll[listIterator].listEntry.Count != 0)
             {
                 // A branch continues from its own last point instead of from the player.
@@ -1169,12 +1169,12 @@ public class BlockControl : MonoBehaviour {
                             }
                             else //If closestP1 is not null
                             {
-                                lisitter++;
+                                lastPathIndex++;
                                 // The new branch is the path up to the point of divergence plus
                                 // this alternative neighbour. It is grown on a later outer pass.
                                 listPathAll.Add(new listPathWrap());
-                                listPathAll[lisitter].listEntry = new List<Transform>(pathListVar);
-                                listPathAll[lisitter].listEntry.Add(movablePointsRefined[index]); //Copy list removing items after point of divergence
+                                listPathAll[lastPathIndex].listEntry = new List<Transform>(pathListVar);
+                                listPathAll[lastPathIndex].listEntry.Add(movablePointsRefined[index]); //Copy list removing items after point of divergence
 
                             }
                         }
@@ -1194,7 +1194,7 @@ public class BlockControl : MonoBehaviour {
         }
 
         listPathAllCopy = new List<listPathWrap>(listPathAll);
-        for (int trColWrapNum = 0; trColWrapNum < lisitter + 1; trColWrapNum++) //listPathAll List count
+        for (int trColWrapNum = 0; trColWrapNum < lastPathIndex + 1; trColWrapNum++) //listPathAll List count
         {
             //Trim end to player position
             int listFindPosIndex = 0;
