@@ -18,7 +18,7 @@ public class BlockStatus : MonoBehaviour
     public bool rot_colliding;
     public bool upDown_colliding;
 
-    BlockControl tg;
+    BlockControl controlScript;
 
     /// <summary>
     /// Needs an object tagged "Puz0/CoreBlockPos" in the scene; its Y here becomes the block's
@@ -26,7 +26,7 @@ public class BlockStatus : MonoBehaviour
     /// </summary>
     void Start()
     {
-        tg = blockManager.GetComponent<BlockControl>();
+        controlScript = blockManager.GetComponent<BlockControl>();
         GameObject t = GameObject.FindGameObjectWithTag("Puz0/CoreBlockPos");
         blockYStart = t.transform.position.y;
     }
