@@ -31,15 +31,15 @@ public class WaypointExample1 : MonoBehaviour
 			lookPoint = waypoints[lookWaypoint].position;
 			}
 
-				//move speed
-				float move_speed = Vector3.Distance (transform.position, waypoints [currentWaypoint].position) / rate;
+				//move time
+				float move_time = Vector3.Distance (transform.position, waypoints [currentWaypoint].position) / rate;
 				Debug.Log ("look" + lookWaypoint);
 				Debug.Log ("move" + currentWaypoint);
 			
 			
 
 				iTween.MoveTo (gameObject, iTween.Hash ("position", waypoints [currentWaypoint],
-						"time", move_speed,  
+						"time", move_time,  
 						"easetype", "easeInOutQuad",
 						"oncomplete", "CheckNextWaypoint", "delay", 2));
 		}
